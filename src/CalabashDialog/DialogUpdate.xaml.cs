@@ -156,11 +156,11 @@ namespace CalabashDialog
                     OKButton.Visibility = Visibility.Collapsed;
                     returnValue = DialogReturn.Updated;
                     this.Close();
-                    DialogQuestion newDialog = new DialogQuestion(Encrypt.TEXT("自动更新"), Encrypt.TEXT("自动更新完毕, 下次启动程序后生效"));
+                    DialogWarning newDialog = new DialogWarning(Encrypt.TEXT("自动更新"), Encrypt.TEXT("自动更新完毕, 下次启动程序后生效"));
                     newDialog.OKButton.Content = Encrypt.TEXT("立即重启");
                     newDialog.CancelButton.Content = Encrypt.TEXT("关闭");
                     newDialog.ShowDialog();
-                    if (newDialog.returnValue == DialogQuestion.DialogReturn.OK)
+                    if (newDialog.returnValue == DialogWarning.DialogReturn.OK)
                     {
                         returnValue = DialogReturn.autoRestart;
                     }

@@ -35,6 +35,9 @@ namespace CalabashDialog
         public static extern IntPtr GetSystemMenu(IntPtr hwnd, int revert);
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
+        public static extern IntPtr GetSystemMenu(IntPtr hwnd, bool revert);
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
         public static extern int RemoveMenu(IntPtr hmenu, int npos, int wflags);//第二个参数是位置、第三个参数用
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
