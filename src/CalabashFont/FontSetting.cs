@@ -110,34 +110,39 @@ namespace CalabashFont
             ini.IniWriteValue(Section, key + suffix, value.ToString());
         }
 
+        private string Read(IniFile ini, string key)
+        {
+            return ini.IniReadValue(Section, key + suffix);
+        }
+
         private string ReadString(IniFile ini, string key, string defaultValue)
         {
-            string value = ini.IniReadValue(Section, key + suffix);
+            string value = Read(ini, key);
             return value == "" ? defaultValue : value;
         }
 
         private int ReadInt(IniFile ini, string key, int defaultValue)
         {
             int value;
-            return int.TryParse(ini.IniReadValue(Section, key + suffix), out value) ? value : defaultValue;
+            return int.TryParse(Read(ini, key), out value) ? value : defaultValue;
         }
 
         private double ReadDouble(IniFile ini, string key, double defaultValue)
         {
             double value;
-            return double.TryParse(ini.IniReadValue(Section, key + suffix), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
+            return double.TryParse(Read(ini, key), NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? value : defaultValue;
         }
 
         private bool ReadBool(IniFile ini, string key, bool defaultValue)
         {
             bool value;
-            return bool.TryParse(ini.IniReadValue(Section, key + suffix), out value) ? value : defaultValue;
+            return bool.TryParse(Read(ini, key), out value) ? value : defaultValue;
         }
 
         private WpfColor ReadColor(IniFile ini, string key, System.Drawing.Color defaultValue)
         {
             int argb;
-            bool found = int.TryParse(ini.IniReadValue(Section, key + suffix), out argb);
+            bool found = int.TryParse(Read(ini, key), out argb);
             return new WpfColor { color = found ? System.Drawing.Color.FromArgb(argb) : defaultValue };
         }
     }
