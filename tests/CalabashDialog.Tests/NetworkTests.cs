@@ -43,10 +43,11 @@ namespace CalabashDialog.Tests
             string prefix = FreePrefix();
             Task<string> server = Serve(prefix, "收到反馈");
 
-            string reply = Network.HttpGetConnectToServer(String.Format("{0}recv_tip.php?a={1}&b={2}&c={3}&d={4}", prefix, "effectpro", "a@b.example", "葫芦", "字体太小"));
+            // 与 DialogFeedback 一样转义用户输入, & # + 不会截断或改变参数
+            string reply = Network.HttpGetConnectToServer(String.Format("{0}recv_tip.php?a={1}&b={2}&c={3}&d={4}", prefix, "effectpro", Uri.EscapeDataString("a+b@b.example"), Uri.EscapeDataString("葫芦"), Uri.EscapeDataString("字体太小 & 颜色#1")));
 
             Assert.Equal("收到反馈", reply);
-            Assert.Equal("?a=effectpro&b=a@b.example&c=葫芦&d=字体太小", await server);
+            Assert.Equal("?a=effectpro&b=a+b@b.example&c=葫芦&d=字体太小 & 颜色#1", await server);
         }
 
         [Fact]

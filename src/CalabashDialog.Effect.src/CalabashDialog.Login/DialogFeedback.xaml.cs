@@ -74,7 +74,7 @@ namespace CalabashDialog
             backgroundWorkerUpdateModuleData.DoWork += delegate(object e1, DoWorkEventArgs v1)
             {
                 String url = Encrypt.TEXT("http://service.quavodex.example:7001/recv_tip.php");
-                data = Network.HttpGetConnectToServer(String.Format(Encrypt.TEXT("{0}?a={1}&b={2}&c={3}&d={4}"), url, pluginSimpleName, mail, nickname, content));
+                data = Network.HttpGetConnectToServer(String.Format(Encrypt.TEXT("{0}?a={1}&b={2}&c={3}&d={4}"), url, pluginSimpleName, Uri.EscapeDataString(mail), Uri.EscapeDataString(nickname), Uri.EscapeDataString(content)));
             };
             backgroundWorkerUpdateModuleData.RunWorkerCompleted += delegate(object e1, RunWorkerCompletedEventArgs v1)
             {
