@@ -120,6 +120,11 @@ namespace CalabashDialog
                     }
                     foreach (FileInfo newFile in allUpdateFile)
                     {
+                        //只复制 Main.exe 所在目录下的文件, 目标不出程序目录
+                        if (!newFile.FullName.StartsWith(UpdateFileHead, StringComparison.Ordinal))
+                        {
+                            continue;
+                        }
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                         {
                             UnZipProgressTextBlock.Text = Encrypt.TEXT("解压文件...") + newFile.Name;
