@@ -298,7 +298,7 @@ namespace CalabashDialog
             var cnt = DialogBLL.GetMenuItemCount(sysMenu); //获取系统菜单上项的个数
             for (int i = cnt - 1; i >= 0; i--)
             {
-                DialogBLL.RemoveMenu(sysMenu, i, 1026); //删除菜单
+                DialogBLL.RemoveMenu(sysMenu, i, DialogBLL.MF_DISABLED | DialogBLL.MF_BYPOSITION); //删除菜单
             }
         }
 
