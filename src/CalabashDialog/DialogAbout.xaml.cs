@@ -34,7 +34,7 @@ namespace CalabashDialog
 
             string title = Encrypt.TEXT("关于");
 
-            String viewAboutTitle = aboutTitle.Replace(Encrypt.TEXT("控制台"), ""); ;
+            String viewAboutTitle = aboutTitle.Replace(Encrypt.TEXT("控制台"), "");
 
             TitleTextBlock.Text = title;
 

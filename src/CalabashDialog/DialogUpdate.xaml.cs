@@ -150,7 +150,7 @@ namespace CalabashDialog
                     }
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                     {
-                        UnZipProgressTextBlock.Text = UnZipProgressTextBlock.Text = Encrypt.TEXT("自动更新") + Encrypt.TEXT("\r\n") + Encrypt.TEXT("更新完毕");
+                        UnZipProgressTextBlock.Text = Encrypt.TEXT("自动更新") + Encrypt.TEXT("\r\n") + Encrypt.TEXT("更新完毕");
                         refershWindowHeight();
                     }));
                     OKButton.Content = Encrypt.TEXT("立即重启");
@@ -185,7 +185,7 @@ namespace CalabashDialog
         public List<FileInfo> getFileList(string basicPath)
         {
             List<FileInfo> result = new List<FileInfo>();
-            GetAllDirList(result, @basicPath);
+            GetAllDirList(result, basicPath);
             return result;
         }
         public void GetAllDirList(List<FileInfo> result, string strBaseDir)
@@ -241,8 +241,7 @@ namespace CalabashDialog
         /// <returns>解压结果</returns>
         public static bool UnZip(string fileToUnZip, string zipedFolder)
         {
-            bool result = UnZip(fileToUnZip, zipedFolder, null);
-            return result;
+            return UnZip(fileToUnZip, zipedFolder, null);
         }
         private void refershWindowHeight()
         {
@@ -265,13 +264,13 @@ namespace CalabashDialog
                 System.IO.Stream so = new System.IO.FileStream(filename, System.IO.FileMode.Create);
                 long totalDownloadedByte = 0;
                 byte[] by = new byte[1024];
-                int osize = st.Read(by, 0, (int)by.Length);
+                int osize = st.Read(by, 0, by.Length);
                 while (osize > 0)
                 {
                     totalDownloadedByte = osize + totalDownloadedByte;
                     System.Windows.Forms.Application.DoEvents();
                     so.Write(by, 0, osize);
-                    osize = st.Read(by, 0, (int)by.Length);
+                    osize = st.Read(by, 0, by.Length);
                     percent = (int)(((float)totalDownloadedByte / (float)totalBytes) * 100);
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                     {
