@@ -99,7 +99,7 @@ namespace CalabashDialog
 
                 ScrollModeCheckBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
                 AlignComboBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
-                AlignTextBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
+                AlignTextBlock.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
             }
             catch (Exception exc)
             {
@@ -440,7 +440,7 @@ namespace CalabashDialog
         {
             ScrollModeCheckBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
             AlignComboBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
-            AlignTextBox.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
+            AlignTextBlock.Visibility = WrapCheckBox.IsChecked.Value ? Visibility.Visible : Visibility.Hidden;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace CalabashDialog
             this.UpdateProgressTextBlock.Visibility = System.Windows.Visibility.Collapsed;
             this.UnZipProgressTextBlock.Visibility = System.Windows.Visibility.Collapsed;
             this.url = url;
-            this.refershWindowHeight();
+            this.refreshWindowHeight();
             DialogWindow.BorderBrush = new System.Windows.Media.SolidColorBrush(DialogBLL.WindowBorderBrushColor);
             DialogWindow.Background = new System.Windows.Media.SolidColorBrush(DialogBLL.WindowBackgroundColor);
             LogoImage.Source = new System.Windows.Media.Imaging.BitmapImage(new Uri(DialogBLL.WindowLogoString, UriKind.Relative));
@@ -128,7 +128,7 @@ namespace CalabashDialog
                         this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                         {
                             UnZipProgressTextBlock.Text = Encrypt.TEXT("解压文件...") + newFile.Name;
-                            refershWindowHeight();
+                            refreshWindowHeight();
                         }));
                         string baseFileName = newFile.FullName.Replace(UpdateFileHead, "");
                         string newFilePath = newFile.FullName.Replace(UpdateFileHead, basePath);
@@ -151,7 +151,7 @@ namespace CalabashDialog
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                     {
                         UnZipProgressTextBlock.Text = Encrypt.TEXT("自动更新") + Encrypt.TEXT("\r\n") + Encrypt.TEXT("更新完毕");
-                        refershWindowHeight();
+                        refreshWindowHeight();
                     }));
                     OKButton.Content = Encrypt.TEXT("立即重启");
                     CancelButton.Content = Encrypt.TEXT("关闭");
@@ -196,8 +196,8 @@ namespace CalabashDialog
             {
                 result.Add(file);
             }
-            DirectoryInfo[] Folers = theFolder.GetDirectories();
-            foreach (DirectoryInfo newFolder in Folers)
+            DirectoryInfo[] Folders = theFolder.GetDirectories();
+            foreach (DirectoryInfo newFolder in Folders)
             {
                 GetAllDirList(result, newFolder.FullName);
             }
@@ -243,7 +243,7 @@ namespace CalabashDialog
         {
             return UnZip(fileToUnZip, zipedFolder, null);
         }
-        private void refershWindowHeight()
+        private void refreshWindowHeight()
         {
             this.Height = 120 + ContentTextBlock.ActualHeight + UpdateProgressTextBlock.ActualHeight + UnZipProgressTextBlock.ActualHeight;
         }
@@ -275,7 +275,7 @@ namespace CalabashDialog
                     this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)(() =>
                     {
                         textBlock.Text = Encrypt.TEXT("正在下载更新文件...") + percent.ToString() + Encrypt.TEXT("%");
-                        refershWindowHeight();
+                        refreshWindowHeight();
                     }));
                 }
                 so.Close();
@@ -303,7 +303,7 @@ namespace CalabashDialog
 
         private void MainWindow_Loaded(object sender, RoutedEventArgs e)
         {
-            refershWindowHeight();
+            refreshWindowHeight();
             Top -= (Height - 100) / 2;
         }
         public enum DialogReturn
